@@ -433,22 +433,29 @@ namespace SOLLAZA.Graph2D
             if (_actualLandSignalUnit == UNIT_NM || _actualLandSignalUnit == UNIT_UM)
             {
                 double landDelta = 0;
+                double landUnitScale = 0;
                 if (_actualLandSignalUnit == UNIT_NM)
                 {
                     landDelta = (MaxValue[LAND_INDEX] - MinValue[LAND_INDEX]) * 1e-9;
+                    landUnitScale = 1e-9;
                 }
                 else if (_actualLandSignalUnit == UNIT_UM)
                 {
                     landDelta = (MaxValue[LAND_INDEX] - MinValue[LAND_INDEX]) * 1e-6;
+                    landUnitScale = 1e-6;
                 }
+                // MIN値を表示するときはMAX値，表示しないときは幅
+                double landTop = (ViewMinLabel[LAND_INDEX] == true ? MaxValue[LAND_INDEX] * landUnitScale : landDelta);
                 if (landDelta < 1e-6)
                 {
-                    landMaxLabel.Content = (landDelta * 1e9).ToString("F2");
+                    landMaxLabel.Content = (landTop * 1e9).ToString("F2");
+                    landMinLabel.Content = (MinValue[LAND_INDEX] * landUnitScale * 1e9).ToString("F2");
                     landSignalUnitLabel.Content = UNIT_NM;
                 }
                 else
                 {
-                    landMaxLabel.Content = (landDelta * 1e6).ToString("F2");
+                    landMaxLabel.Content = (landTop * 1e6).ToString("F2");
+                    landMinLabel.Content = (MinValue[LAND_INDEX] * landUnitScale * 1e6).ToString("F2");
                     landSignalUnitLabel.Content = UNIT_UM;
                 }
             }
@@ -459,10 +466,10 @@ namespace SOLLAZA.Graph2D
                 {
                     landSignalUnitLabel.Content = UNIT_MV;
 
-                    landMaxLabel.Content = (MaxValue[LAND_INDEX] * 1000).ToString("F2");
+                    landMaxLabel.Content = ((ViewMinLabel[LAND_INDEX] == true ? MaxValue[LAND_INDEX] : MaxValue[LAND_INDEX] - MinValue[LAND_INDEX]) * 1000).ToString("F2");
                     landMinLabel.Content = (MinValue[LAND_INDEX] * 1000).ToString("F2");
                 }
-                else if (_actualLandSignalUnit == UNIT_V && landMaxMin > 1)
+                else if (_actualLandSignalUnit == UNIT_V && landMaxMin >= 1)
                 {
                     landSignalUnitLabel.Content = UNIT_V;
                 }
@@ -471,22 +478,29 @@ namespace SOLLAZA.Graph2D
             if (_actulaTextureSignalUnit == UNIT_NM || _actulaTextureSignalUnit == UNIT_UM)
             {
                 double textureDelta = 0;
+                double textureUnitScale = 0;
                 if (_actulaTextureSignalUnit == UNIT_NM)
                 {
                     textureDelta = (MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * 1e-9;
+                    textureUnitScale = 1e-9;
                 }
                 else if (_actulaTextureSignalUnit == UNIT_UM)
                 {
                     textureDelta = (MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * 1e-6;
+                    textureUnitScale = 1e-6;
                 }
+                // MIN値を表示するときはMAX値，表示しないときは幅
+                double textureTop = (ViewMinLabel[TEXTURE_INDEX] == true ? MaxValue[TEXTURE_INDEX] * textureUnitScale : textureDelta);
                 if (textureDelta < 1e-6)
                 {
-                    textureMaxLabel.Content = (textureDelta * 1e9).ToString("F2");
+                    textureMaxLabel.Content = (textureTop * 1e9).ToString("F2");
+                    textureMinLabel.Content = (MinValue[TEXTURE_INDEX] * textureUnitScale * 1e9).ToString("F2");
                     textureSignalUnitLabel.Content = UNIT_NM;
                 }
                 else 
                 {
-                    textureMaxLabel.Content = (textureDelta * 1e6).ToString("F2");
+                    textureMaxLabel.Content = (textureTop * 1e6).ToString("F2");
+                    textureMinLabel.Content = (MinValue[TEXTURE_INDEX] * textureUnitScale * 1e6).ToString("F2");
                     textureSignalUnitLabel.Content = UNIT_UM;
                 }
             }
@@ -497,10 +511,10 @@ namespace SOLLAZA.Graph2D
                 {
                     textureSignalUnitLabel.Content = UNIT_MV;
 
-                    textureMaxLabel.Content = (MaxValue[TEXTURE_INDEX] * 1000).ToString("F2");
+                    textureMaxLabel.Content = ((ViewMinLabel[TEXTURE_INDEX] == true ? MaxValue[TEXTURE_INDEX] : MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * 1000).ToString("F2");
                     textureMinLabel.Content = (MinValue[TEXTURE_INDEX] * 1000).ToString("F2");
                 }
-                else if (_actulaTextureSignalUnit == UNIT_V && textureMaxMin > 1)
+                else if (_actulaTextureSignalUnit == UNIT_V && textureMaxMin >= 1)
                 {
                     textureSignalUnitLabel.Content = UNIT_V;
                 }
