@@ -117,18 +117,18 @@ namespace SOLLAZA.Graph2D
         #endregion Property
 
         #region variable
-        PolyLineSegment _landPoliline = new PolyLineSegment();
-        PolyLineSegment _texturePoliline = new PolyLineSegment();
+        PolyLineSegment _landPolyline = new PolyLineSegment();
+        PolyLineSegment _texturePolyline = new PolyLineSegment();
         PathFigure _landPathFigure = new PathFigure();
         PathFigure _texturePathFigure = new PathFigure();
 
         string _actualLandSignalUnit;
-        string _actulaTextureSignalUnit;
+        string _actualTextureSignalUnit;
 
         ProfileLine[] _profLine;
 
-        Thickness landSignalMagin;
-        Thickness textureSignalMagin;
+        Thickness landSignalMargin;
+        Thickness textureSignalMargin;
         double landSignalLabelHeight;
         double textureSignalLabelHeight;
         #endregion variable
@@ -149,9 +149,9 @@ namespace SOLLAZA.Graph2D
                        System.Windows.Interop.RenderMode.SoftwareOnly;
             };
 
-            landSignalMagin = landSignalLabel.Margin;
+            landSignalMargin = landSignalLabel.Margin;
             landSignalLabelHeight = landSignalLabel.Height;
-            textureSignalMagin = textureSignalLabel.Margin;
+            textureSignalMargin = textureSignalLabel.Margin;
             textureSignalLabelHeight = textureSignalLabel.Height;
         }
 
@@ -175,8 +175,8 @@ namespace SOLLAZA.Graph2D
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            RegGraphData(landLine, _landPathFigure, _landPoliline);
-            RegGraphData(textureLine, _texturePathFigure, _texturePoliline);
+            RegGraphData(landLine, _landPathFigure, _landPolyline);
+            RegGraphData(textureLine, _texturePathFigure, _texturePolyline);
 
             landLine.Stroke = Brushes.Black;
             textureLine.Stroke = Brushes.Black;
@@ -283,13 +283,13 @@ namespace SOLLAZA.Graph2D
         public void Draw2DGraph()
         {
             // 保持しているPolylineの代表点を削除
-            _landPoliline.Points.Clear();
-            _texturePoliline.Points.Clear();
+            _landPolyline.Points.Clear();
+            _texturePolyline.Points.Clear();
 
             // 代表点をPolylineに追加
             for (int i = 0; i < GraphData[LAND_INDEX].Count; i++)
             {
-                _landPoliline.Points.Add(new Point(
+                _landPolyline.Points.Add(new Point(
                     i * landArea.ActualWidth / (GraphData[LAND_INDEX].Count - 1),
                     (GraphData[LAND_INDEX][i] - MinValue[LAND_INDEX]) * landArea.ActualHeight / (MaxValue[LAND_INDEX] - MinValue[LAND_INDEX]))
                     );
@@ -297,13 +297,13 @@ namespace SOLLAZA.Graph2D
 
             for (int i = 0; i < GraphData[TEXTURE_INDEX].Count; i++)
             {
-                _texturePoliline.Points.Add(new Point(
+                _texturePolyline.Points.Add(new Point(
                     i * (textureArea.ActualWidth / (GraphData[TEXTURE_INDEX].Count - 1)),
                     (GraphData[TEXTURE_INDEX][i] - MinValue[TEXTURE_INDEX]) * textureArea.ActualHeight / (MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX])));
             }
 
-            _landPathFigure.StartPoint = _landPoliline.Points[0];
-            _texturePathFigure.StartPoint = _texturePoliline.Points[0];
+            _landPathFigure.StartPoint = _landPolyline.Points[0];
+            _texturePathFigure.StartPoint = _texturePolyline.Points[0];
 
             DrawXAxisLabel();
             DrawYAxisLabel();
@@ -314,12 +314,12 @@ namespace SOLLAZA.Graph2D
         {
             // ラベルの文字数に合わせて，高さ・位置を調整する
             landSignalLabel.Height = landSignalLabelHeight;
-            landSignalLabel.Margin = landSignalMagin;
+            landSignalLabel.Margin = landSignalMargin;
             
             textureSignalLabel.Height = textureSignalLabelHeight;
-            textureSignalLabel.Margin = textureSignalMagin;
+            textureSignalLabel.Margin = textureSignalMargin;
 
-            var adjustSignalLabelParam = landSignalMagin;
+            var adjustSignalLabelParam = landSignalMargin;
             if( landName.Contains("Youngs" ) )
             {
                 landSignalLabel.Height = landSignalLabel.Height + 12;
@@ -327,7 +327,7 @@ namespace SOLLAZA.Graph2D
                 landSignalLabel.Margin = adjustSignalLabelParam;
             }
 
-            var textureAdjustSignalLabelParam = textureSignalMagin;
+            var textureAdjustSignalLabelParam = textureSignalMargin;
             if (textureName.Contains("Youngs") )
             {
                 textureSignalLabel.Height = textureSignalLabel.Height + 12;
@@ -342,13 +342,13 @@ namespace SOLLAZA.Graph2D
             textureSignalUnitLabel.Content = textureUnit;
 
             _actualLandSignalUnit = landUnit;
-            _actulaTextureSignalUnit = textureUnit;
+            _actualTextureSignalUnit = textureUnit;
         }
 
         public void Clear2DGraph()
         {
-            _landPoliline.Points.Clear();
-            _texturePoliline.Points.Clear();
+            _landPolyline.Points.Clear();
+            _texturePolyline.Points.Clear();
 
             landMaxLabel.Visibility = Visibility.Hidden;
             landMinLabel.Visibility = Visibility.Hidden;
@@ -475,16 +475,16 @@ namespace SOLLAZA.Graph2D
                 }
             }
 
-            if (_actulaTextureSignalUnit == UNIT_NM || _actulaTextureSignalUnit == UNIT_UM)
+            if (_actualTextureSignalUnit == UNIT_NM || _actualTextureSignalUnit == UNIT_UM)
             {
                 double textureDelta = 0;
                 double textureUnitScale = 0;
-                if (_actulaTextureSignalUnit == UNIT_NM)
+                if (_actualTextureSignalUnit == UNIT_NM)
                 {
                     textureDelta = (MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * 1e-9;
                     textureUnitScale = 1e-9;
                 }
-                else if (_actulaTextureSignalUnit == UNIT_UM)
+                else if (_actualTextureSignalUnit == UNIT_UM)
                 {
                     textureDelta = (MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * 1e-6;
                     textureUnitScale = 1e-6;
@@ -507,14 +507,14 @@ namespace SOLLAZA.Graph2D
             else
             {
                 double textureMaxMin = (Math.Abs(MaxValue[TEXTURE_INDEX]) > Math.Abs(MinValue[TEXTURE_INDEX]) ? Math.Abs(MaxValue[TEXTURE_INDEX]) : Math.Abs(MinValue[TEXTURE_INDEX]));
-                if (_actulaTextureSignalUnit == UNIT_V && textureMaxMin < 1)
+                if (_actualTextureSignalUnit == UNIT_V && textureMaxMin < 1)
                 {
                     textureSignalUnitLabel.Content = UNIT_MV;
 
                     textureMaxLabel.Content = ((ViewMinLabel[TEXTURE_INDEX] == true ? MaxValue[TEXTURE_INDEX] : MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * 1000).ToString("F2");
                     textureMinLabel.Content = (MinValue[TEXTURE_INDEX] * 1000).ToString("F2");
                 }
-                else if (_actulaTextureSignalUnit == UNIT_V && textureMaxMin >= 1)
+                else if (_actualTextureSignalUnit == UNIT_V && textureMaxMin >= 1)
                 {
                     textureSignalUnitLabel.Content = UNIT_V;
                 }
@@ -523,12 +523,12 @@ namespace SOLLAZA.Graph2D
 
         public string[] GetViewSignalUnit()
         {
-            string[] viewSingalUnit = new string[GRAPH_NUMBER];
+            string[] viewSignalUnit = new string[GRAPH_NUMBER];
 
-            viewSingalUnit[LAND_INDEX] = (string)landSignalUnitLabel.Content;
-            viewSingalUnit[TEXTURE_INDEX] = (string)textureSignalUnitLabel.Content;
+            viewSignalUnit[LAND_INDEX] = (string)landSignalUnitLabel.Content;
+            viewSignalUnit[TEXTURE_INDEX] = (string)textureSignalUnitLabel.Content;
 
-            return viewSingalUnit;
+            return viewSignalUnit;
         }
 
         #region event
