@@ -432,18 +432,16 @@ namespace SOLLAZA.Graph2D
         {
             if (_actualLandSignalUnit == UNIT_NM || _actualLandSignalUnit == UNIT_UM)
             {
-                double landDelta = 0;
                 double landUnitScale = 0;
                 if (_actualLandSignalUnit == UNIT_NM)
                 {
-                    landDelta = (MaxValue[LAND_INDEX] - MinValue[LAND_INDEX]) * 1e-9;
                     landUnitScale = 1e-9;
                 }
                 else if (_actualLandSignalUnit == UNIT_UM)
                 {
-                    landDelta = (MaxValue[LAND_INDEX] - MinValue[LAND_INDEX]) * 1e-6;
                     landUnitScale = 1e-6;
                 }
+                double landDelta = (MaxValue[LAND_INDEX] - MinValue[LAND_INDEX]) * landUnitScale;
                 // MIN値を表示するときはMAX値，表示しないときは幅
                 double landTop = (ViewMinLabel[LAND_INDEX] == true ? MaxValue[LAND_INDEX] * landUnitScale : landDelta);
                 if (landDelta < 1e-6)
@@ -477,18 +475,16 @@ namespace SOLLAZA.Graph2D
 
             if (_actualTextureSignalUnit == UNIT_NM || _actualTextureSignalUnit == UNIT_UM)
             {
-                double textureDelta = 0;
                 double textureUnitScale = 0;
                 if (_actualTextureSignalUnit == UNIT_NM)
                 {
-                    textureDelta = (MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * 1e-9;
                     textureUnitScale = 1e-9;
                 }
                 else if (_actualTextureSignalUnit == UNIT_UM)
                 {
-                    textureDelta = (MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * 1e-6;
                     textureUnitScale = 1e-6;
                 }
+                double textureDelta = (MaxValue[TEXTURE_INDEX] - MinValue[TEXTURE_INDEX]) * textureUnitScale;
                 // MIN値を表示するときはMAX値，表示しないときは幅
                 double textureTop = (ViewMinLabel[TEXTURE_INDEX] == true ? MaxValue[TEXTURE_INDEX] * textureUnitScale : textureDelta);
                 if (textureDelta < 1e-6)
